@@ -1,0 +1,6 @@
+namespace UpdateApp
+{
+    public partial class App : System.Windows.Application
+    {
+    }
+}
