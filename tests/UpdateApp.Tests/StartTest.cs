@@ -14,6 +14,7 @@ namespace UpdateApp.Tests
         // Der Start braucht in der .exe das Fenster (mainwindow.baml) und jedes Logo, das MainWindow nennt.
         [Theory]
         [InlineData("SpezificUpdateApp")]
+        [InlineData("UpdateApp")]
         public void Exe_enthaelt_Fenster_und_Logos(string programm)
         {
             string basis = AppContext.BaseDirectory.TrimEnd('/', '\\');
