@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace SpezificUpdateApp
 {
@@ -68,51 +69,51 @@ namespace SpezificUpdateApp
 
             BitmapImage logo = new BitmapImage();
             logo.BeginInit();
-            logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/DraveRexLogo_64x64.png");
+            logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/DraveRexLogo_64x64.png");
             switch (Herstellerspezific_Nr)
             {
                 case 0:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/DraveRexLogo_64x64.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/DraveRexLogo_64x64.png");
                     Img_H0.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {87B1F59F-73BB-4866-B319-D2BD900B0D00}";
                     break;
                 case 2:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/RenmebexLogo_transparent.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/RenmebexLogo_transparent.png");
                     Img_H2.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {E763A3BE-E865-4C11-B31F-8E716544F507}";
                     break;
                 case 3:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/GarnonexLogo.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/GarnonexLogo.png");
                     Img_H3.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {6E5CD1FF-EAE5-453C-ACDD-51EB51908080}";
                     break;
                 case 4:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/SELRANEX_Logo_Rechteck.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/SELRANEX_Logo_Rechteck.png");
                     Img_H4.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {06B18BA7-4631-401B-89EA-A4E8951174DC}";
                     break;
                 case 5:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/ATCLogo_Rechteck.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/ATCLogo_Rechteck.png");
                     Img_H5.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {A83E6060-3F7D-493A-94A0-E0631BC2C240}";
                     break;
                 case 6:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/PellenexLogo_klein.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/PellenexLogo_klein.png");
                     Img_H6.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {DC8EF0A0-A656-4F14-A5A3-592AE1776FD5}";
                     break;
                 case 7:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/afos_icon_64x64.jpg");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/afos_icon_64x64.jpg");
                     Img_H7.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {6C3403A7-6FAF-491F-82A0-146024EF087A}";
                     break;
                 case 8:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/DRAVATO_Logo_Rechteck.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/DRAVATO_Logo_Rechteck.png");
                     Img_H8.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {FD27C51C-96BF-4F8B-BF63-B9CF4CF1CE67}";
                     break;
                 case 9:
-                    logo.UriSource = new Uri("pack://application:,,/HerstellerLogo/Talnolin_Logo_rechteck.png");
+                    logo.UriSource = new Uri("pack://application:,,,/HerstellerLogo/Talnolin_Logo_rechteck.png");
                     Img_H9.Visibility = Visibility.Visible;
                     Deinstall_Arguments = "/passive /x {6D38490A-FEEA-492D-8642-BC9A8ADCC245}";
                     break;
@@ -186,6 +187,8 @@ namespace SpezificUpdateApp
             // Eine spezifische Installation
             if (Herstellerspezific_Nr == 7)
                 ProcStI.Arguments = @"/i D:\Projekt_Calvotia\Calvotia_Setup_Archiv\AFOS_Setup103_20201214\CalvotiaAFOS.msi /qb";
+            else    // sonst das Setup, das das Update heruntergeladen hat
+                ProcStI.Arguments = "/i \"" + Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + Manufacturer + "\\" + MSI_name + "\" /qb";
 
             Process.Start(ProcStI);
 
@@ -206,7 +209,7 @@ namespace SpezificUpdateApp
             Process.Start(ProcStart);
         }
 
-        private void BT_Update_Click(object sender, RoutedEventArgs e)
+        private async void BT_Update_Click(object sender, RoutedEventArgs e)
         {
             string err_str, str_txt;
             bool software_install;
@@ -324,15 +327,18 @@ namespace SpezificUpdateApp
             string ActPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + Manufacturer;
             string targetPath = ActPath + "\\" + MSI_name;
 
-            // Das neue Setup herunterladen
+            // Das neue Setup herunterladen; bis zum Ende kein zweites Update starten
+            BT_Update.IsEnabled = false;
             try
             {
                 ServicePointManager.Expect100Continue = true;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | Tls13Protocol;
-                WebClient wc = new WebClient();
-                wc.Proxy.Credentials = CredentialCache.DefaultCredentials;
-                wc.Credentials = new NetworkCredential();
-                wc.DownloadFile(new Uri(MsiDownlaodPfad), targetPath);
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Proxy.Credentials = CredentialCache.DefaultCredentials;
+                    wc.Credentials = new NetworkCredential();
+                    await wc.DownloadFileTaskAsync(new Uri(MsiDownlaodPfad), targetPath);
+                }
             }
             catch (Exception)
             {
@@ -341,6 +347,7 @@ namespace SpezificUpdateApp
                     err_str = "Die neue Version konnte nicht heruntergeladen werden. Bitte prüfen Sie die Internetverbindung.";
 
                 TB_1.Text = err_str;
+                BT_Update.IsEnabled = true;
 
                 MessageBox.Show(window, err_str, "Software Update", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
@@ -365,7 +372,7 @@ namespace SpezificUpdateApp
             while (software_install)    // De-Installiere
             {
                 timeis += 200;
-                Thread.Sleep(200);
+                await Task.Delay(200);
                 software_install = File.Exists(exe_path);
                 if (timeis > 60000 && software_install)
                 {
@@ -379,7 +386,7 @@ namespace SpezificUpdateApp
             while (!software_install)    // Warte, bis die Msi-Datei auf dem PC ist.
             {
                 timeis += 200;
-                Thread.Sleep(200);
+                await Task.Delay(200);
                 software_install = File.Exists(targetPath);
                 if (timeis > 10000 && !software_install)
                 {
@@ -403,7 +410,7 @@ namespace SpezificUpdateApp
             while (!software_install)    // Warte, bis die Installation abgeschlossen ist
             {
                 timeis += 200;
-                Thread.Sleep(200);
+                await Task.Delay(200);
                 software_install = File.Exists(exe_path);
                 if (timeis > 60000 && !software_install)
                 {
@@ -475,6 +482,7 @@ namespace SpezificUpdateApp
 
             TB_1.Text = err_str;
             TB_1.Foreground = Brushes.Red;
+            BT_Update.IsEnabled = true;
         }
 
         // Dateien müssen manuell installiert werden
@@ -509,6 +517,7 @@ namespace SpezificUpdateApp
 
             TB_1.Text = err_str;
             TB_1.Foreground = Brushes.Red;
+            BT_Update.IsEnabled = true;
         }
 
         // Die Msi-Datei ist nicht angekommen
@@ -526,6 +535,7 @@ namespace SpezificUpdateApp
 
             TB_1.Text = err_str;
             TB_1.Foreground = Brushes.Red;
+            BT_Update.IsEnabled = true;
         }
 
         private void BT_close_Click(object sender, RoutedEventArgs e)
