@@ -14,8 +14,6 @@ namespace SpezificUpdateApp
 {
     public partial class MainWindow : Window
     {
-        private const SecurityProtocolType Tls13Protocol = (SecurityProtocolType)12288;
-
         private string[] Manufacturers;                 // Array mit den Namen der Hersteller
         private string Manufacturer;                    // Die Variable Manufacturer enthält den Bauteilhersteller
         public int Herstellerspezific_Nr;               // 0 für DraveRex-Version, sonst kundenspezifische Version
@@ -332,7 +330,7 @@ namespace SpezificUpdateApp
             try
             {
                 ServicePointManager.Expect100Continue = true;
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | Tls13Protocol;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls13;
                 using (WebClient wc = new WebClient())
                 {
                     wc.Proxy.Credentials = CredentialCache.DefaultCredentials;
