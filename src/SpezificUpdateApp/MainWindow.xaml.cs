@@ -180,8 +180,7 @@ namespace SpezificUpdateApp
             ProcStI.CreateNoWindow = true;
             ProcStI.UseShellExecute = false;
 
-            string filename = "MSIExec";
-            ProcStI.FileName = filename;
+            ProcStI.FileName = "MSIExec";
             // Eine spezifische Installation
             if (Herstellerspezific_Nr == 7)
                 ProcStI.Arguments = @"/i D:\Projekt_Calvotia\Calvotia_Setup_Archiv\AFOS_Setup103_20201214\CalvotiaAFOS.msi /qb";
@@ -200,8 +199,7 @@ namespace SpezificUpdateApp
                 CreateNoWindow = true,
                 UseShellExecute = false
             };
-            string filename = "MSIExec";
-            ProcStart.FileName = filename;
+            ProcStart.FileName = "MSIExec";
             ProcStart.Arguments = Deinstall_Arguments;
 
             Process.Start(ProcStart);
@@ -209,9 +207,8 @@ namespace SpezificUpdateApp
 
         private async void BT_Update_Click(object sender, RoutedEventArgs e)
         {
-            string err_str, str_txt;
+            string err_str;
             bool software_install;
-            Window window = this;
 
             RegistryKey rk;
 
@@ -231,8 +228,7 @@ namespace SpezificUpdateApp
             string filename = "MSIExec";
             ProcStI.FileName = filename;
 
-            string exe_path = "";
-            exe_path = InstallPath + ExeFilename + ".exe";
+            string exe_path = InstallPath + ExeFilename + ".exe";
 
             ProcStI.Arguments = Deinstall_Arguments;
 
@@ -289,7 +285,7 @@ namespace SpezificUpdateApp
                                 MSI_name = "DraveRexAP_Setup_Fix_ACI.msi";
                             else
                             {
-                                ShowInvalidLicence(window);
+                                ShowInvalidLicence(this);
                                 return;
                             }
                         }
@@ -308,7 +304,7 @@ namespace SpezificUpdateApp
                                 MSI_name = "DraveRexAP_Setup_FixR_ACI.msi";
                             else
                             {
-                                ShowInvalidLicence(window);
+                                ShowInvalidLicence(this);
                                 return;
                             }
                         }
@@ -347,7 +343,7 @@ namespace SpezificUpdateApp
                 TB_1.Text = err_str;
                 BT_Update.IsEnabled = true;
 
-                MessageBox.Show(window, err_str, "Software Update", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show(this, err_str, "Software Update", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }
 
@@ -374,7 +370,7 @@ namespace SpezificUpdateApp
                 software_install = File.Exists(exe_path);
                 if (timeis > 60000 && software_install)
                 {
-                    ShowUninstallTooLate(window);
+                    ShowUninstallTooLate(this);
                     return;
                 }
             }
@@ -388,7 +384,7 @@ namespace SpezificUpdateApp
                 software_install = File.Exists(targetPath);
                 if (timeis > 10000 && !software_install)
                 {
-                    ShowNoDownload(window);
+                    ShowNoDownload(this);
                     return;
                 }
             }
@@ -397,10 +393,9 @@ namespace SpezificUpdateApp
             {
                 CreateNoWindow = true,
                 UseShellExecute = false,
-                FileName = filename
+                FileName = filename,
+                Arguments = "/i \"" + targetPath + "\" /qb"
             };
-            str_txt = "/i \"" + targetPath + "\" /qb";
-            ProcStrt.Arguments = str_txt;
             Process.Start(ProcStrt);
 
             software_install = false;
@@ -412,7 +407,7 @@ namespace SpezificUpdateApp
                 software_install = File.Exists(exe_path);
                 if (timeis > 60000 && !software_install)
                 {
-                    ShowManualInstall(window, targetPath, ActPath);
+                    ShowManualInstall(this, targetPath, ActPath);
                     return;
                 }
             }
