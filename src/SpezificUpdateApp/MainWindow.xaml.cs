@@ -316,7 +316,7 @@ namespace SpezificUpdateApp
                 }
             }
 
-            string MsiDownlaodPfad = MsiPfad + MSI_name;
+            string MsiDownloadPfad = MsiPfad + MSI_name;
 
             string ActPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + Manufacturer;
             string targetPath = ActPath + "\\" + MSI_name;
@@ -331,7 +331,7 @@ namespace SpezificUpdateApp
                 {
                     wc.Proxy.Credentials = CredentialCache.DefaultCredentials;
                     wc.Credentials = new NetworkCredential();
-                    await wc.DownloadFileTaskAsync(new Uri(MsiDownlaodPfad), targetPath);
+                    await wc.DownloadFileTaskAsync(new Uri(MsiDownloadPfad), targetPath);
                 }
             }
             catch (Exception)
