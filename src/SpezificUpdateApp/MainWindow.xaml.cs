@@ -242,7 +242,7 @@ namespace SpezificUpdateApp
                 if (Sprache == "de-DE")
                     err_str = "Die Software ist in diesem PC nicht installiert.";
 
-                MessageBox.Show(err_str, "Info", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
+                MessageBox.Show(err_str, "Info", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }
 
