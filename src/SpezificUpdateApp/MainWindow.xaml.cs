@@ -7,7 +7,6 @@ using System.Windows.Media.Imaging;
 using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace SpezificUpdateApp
